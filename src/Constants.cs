@@ -5,10 +5,10 @@ namespace Airstrike
         // a chain of 10 explosions
         private const int NUM_EXPLOSIONS = 10;
 
-        // each explosion 8m from the one before
+        // each explosion 8m from the last
         private const float EXPLOSION_OFFSET = 8f;
 
-        // delete plane when it is more than 600m from the destination
+        // delete plane when more than 600m from the destination
         private const float DELETE_DISTANCE = 600f;
 
         // create plane 400m from the waypoint

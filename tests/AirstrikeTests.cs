@@ -68,8 +68,8 @@ public class AirstrikeTests
         }
         Assert.Null(Game.GetWaypoint());
 
-        // hovering over the destination sets off no second chain
-        World.Vehicles[0].Seats[VehicleSeat.Driver].Task.PerformSequence(new TaskSequence());
+        // a next tick at once, over the destination still, sets off no second chain
+        script.Interval = 0;
         script.PassInterval();
         Assert.Equal(10, World.Explosions.Count);
     }

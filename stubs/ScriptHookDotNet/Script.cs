@@ -24,10 +24,7 @@ public class Script
     // the .ini named after the script's assembly, beside it
     public readonly SettingsFile Settings;
 
-    public Script()
-    {
-        Settings = new SettingsFile(Path.ChangeExtension(new Uri(GetType().Assembly.CodeBase).LocalPath, ".ini"));
-    }
+    public Script() => Settings = new SettingsFile(Path.ChangeExtension(new Uri(GetType().Assembly.CodeBase).LocalPath, ".ini"));
 
     public void BindConsoleCommand(string name, Action<ParameterCollection> method) => bindings[name] = () => method(new ParameterCollection());
 
@@ -50,7 +47,18 @@ public class Script
 
     public void PassInterval()
     {
-        World.Move(Interval / 1000f);
+        // each living vehicle flies toward its driver's current target
+        foreach (Vehicle vehicle in World.Vehicles)
+        {
+            if (vehicle.isAlive && vehicle.Seats.TryGetValue(VehicleSeat.Driver, out Ped driver) && driver.Sequence.Current < driver.Sequence.Drives.Count)
+            {
+                TaskSequence task = driver.Sequence;
+                Vector3 way = vehicle.Position - task.Drives[task.Current].To;
+                float step = task.Drives[task.Current].Speed * Interval / 1000f;
+                vehicle.Position = vehicle.Position - (way.Length() > step ? way / (way.Length() / step) : way);
+                task.Current += way.Length() > step ? 0 : 1;
+            }
+        }
         Tick?.Invoke(this, EventArgs.Empty);
     }
 }
@@ -128,22 +136,6 @@ public static class World
     {
         Console.WriteLine("Explosion: " + type + " at " + position + ", radius " + radius);
         Explosions.Add(position);
-    }
-
-    // the host's side: each living vehicle flies toward its driver's current target
-    public static void Move(float seconds)
-    {
-        foreach (Vehicle vehicle in Vehicles)
-        {
-            if (vehicle.isAlive && vehicle.Seats.TryGetValue(VehicleSeat.Driver, out Ped driver) && driver.Sequence.Current < driver.Sequence.Drives.Count)
-            {
-                TaskSequence task = driver.Sequence;
-                Vector3 way = vehicle.Position - task.Drives[task.Current].To;
-                float step = task.Drives[task.Current].Speed * seconds;
-                vehicle.Position = vehicle.Position - (way.Length() > step ? way / (way.Length() / step) : way);
-                task.Current += way.Length() > step ? 0 : 1;
-            }
-        }
     }
 }
 
