@@ -55,8 +55,9 @@ public class Script
                 TaskSequence task = driver.Sequence;
                 Vector3 way = vehicle.Position - task.Drives[task.Current].To;
                 float step = task.Drives[task.Current].Speed * Interval / 1000f;
-                vehicle.Position = vehicle.Position - (way.Length() > step ? way / (way.Length() / step) : way);
-                task.Current += way.Length() > step ? 0 : 1;
+                bool arrives = way.Length() <= step;
+                vehicle.Position = vehicle.Position - (arrives ? way : way / (way.Length() / step));
+                task.Current += arrives ? 1 : 0;
             }
         }
         Tick?.Invoke(this, EventArgs.Empty);
