@@ -1,4 +1,4 @@
-// The start: plays the game's part for the script, on the stand-in in stubs/.
+// The start: the script on the stand-in in stubs/.
 using System;
 using System.Windows.Forms;
 using GTA;

@@ -121,6 +121,17 @@ namespace Airstrike
                 // spawn higher than ground at start
                 startPos.Z += PLANE_START_Z_OFFSET;
                 
+                // release a plane still out, and its crew
+                if (Exists(this.plane))
+                {
+                    foreach (Ped pilot in this.pilots)
+                    {
+                        pilot.NoLongerNeeded();
+                    }
+                    this.plane.NoLongerNeeded();
+                    this.pilots.Clear();
+                }
+
                 // put the plane into the game
                 this.plane = World.CreateVehicle("ANNIHILATOR", startPos);
                 // The blip lets the player follow the plane on the map.

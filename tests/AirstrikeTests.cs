@@ -32,9 +32,13 @@ public class AirstrikeTests
         Assert.Contains("created: ANNIHILATOR", output.ToString());
         Assert.Contains("Cheat activated: Airstrike is on its way.", output.ToString());
 
+        // a strike while a plane is out flies the new plane
+        script.Input("airstrike");
+        Assert.NotEmpty(World.Vehicles[1].Seats[VehicleSeat.Driver].Sequence.Drives);
+
         Game.Waypoint = null;
         script.Input("airstrike");
-        Assert.Single(World.Vehicles);
+        Assert.Equal(2, World.Vehicles.Count);
         Assert.Contains("Cheat not activated: ", output.ToString());
     }
 

@@ -1,5 +1,4 @@
-// Stand-in for the game and ScriptHookDotNet: what the script calls, on flat ground, and the host's
-// side; what the game shows goes to standard output.
+// Stand-in for the game and its script hook, on flat ground.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,13 +34,9 @@ public class Script
     // the host's side: a console command or a key, and an interval passing
     public void Input(object commandOrKey)
     {
-        if (bindings.ContainsKey(commandOrKey))
+        if (bindings.TryGetValue(commandOrKey, out Action bound))
         {
-            bindings[commandOrKey]();
-        }
-        else if (commandOrKey is string)
-        {
-            Game.DisplayText("Unknown command: " + commandOrKey);
+            bound();
         }
     }
 
@@ -71,21 +66,13 @@ public class SettingsFile
 
     public SettingsFile(string path) => this.path = path;
 
-    public void Load()
-    {
-        if (File.Exists(path))
-        {
-            data = new FileIniDataParser().ReadFile(path);
-        }
-    }
+    public void Load() => data = File.Exists(path) ? new FileIniDataParser().ReadFile(path) : data;
 
     public string GetValueString(string name, string category, string defaultValue) => data[category]?[name] ?? defaultValue;
 
-    public bool GetValueBool(string name, string category, bool defaultValue) =>
-        bool.TryParse(GetValueString(name, category, null), out bool value) ? value : defaultValue;
+    public bool GetValueBool(string name, string category, bool defaultValue) => bool.TryParse(GetValueString(name, category, null), out bool value) ? value : defaultValue;
 
-    public Keys GetValueKey(string name, string category, Keys defaultValue) =>
-        Enum.TryParse(GetValueString(name, category, null), out Keys value) ? value : defaultValue;
+    public Keys GetValueKey(string name, string category, Keys defaultValue) => Enum.TryParse(GetValueString(name, category, null), out Keys value) ? value : defaultValue;
 }
 
 public struct Vector3
