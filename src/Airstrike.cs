@@ -109,10 +109,7 @@ namespace Airstrike
             Blip blip = Game.GetWaypoint();
             if (Exists(blip))
             {
-                Vector3 startPos;
-                Vector3 direction;
-                Vector3 startAt = blip.Position.Around(PLANE_START_OFFSET);
-                startPos = startAt.ToGround();
+                Vector3 startPos = blip.Position.Around(PLANE_START_OFFSET).ToGround();
 
                 // fly towards ground where marker is
                 this.destination = blip.Position.ToGround();
@@ -140,7 +137,7 @@ namespace Airstrike
                 this.planeBlip.Name = "Airstrike";
 
                 // point plane towards the destination
-                direction = this.destination - startPos;
+                Vector3 direction = this.destination - startPos;
                 // The direction is divided by its length so that a unit vector is passed for the
                 // heading.
                 this.plane.Heading = Helper.DirectionToHeading(direction / direction.Length());
