@@ -66,7 +66,13 @@ public class SettingsFile
 
     public SettingsFile(string path) => this.path = path;
 
-    public void Load() => data = File.Exists(path) ? new FileIniDataParser().ReadFile(path) : data;
+    public void Load()
+    {
+        if (File.Exists(path))
+        {
+            data = new FileIniDataParser().ReadFile(path);
+        }
+    }
 
     public string GetValueString(string name, string category, string defaultValue) => data[category]?[name] ?? defaultValue;
 
